@@ -57,5 +57,11 @@ public class BookShelfContent : MonoBehaviour
 
     public void ClearAll()
     {
+        foreach (BookShelfCategory category in categoryObjectList)
+        {
+            Destroy(category.gameObject);
+        }
+
+        categoryObjectList = new BookShelfCategory[0];
     }
 }
