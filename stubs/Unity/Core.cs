@@ -29,8 +29,9 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        /// <summary>Settable by the host and the tests, to play offline.</summary>
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>The device's network: none when UNITY_NETWORK=none in the environment; settable by the tests.</summary>
+        public static NetworkReachability internetReachability { get; set; } = Environment.GetEnvironmentVariable("UNITY_NETWORK") == "none"
+            ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>Writes a blank placeholder PNG: there is no renderer.</summary>
         public static void CaptureScreenshot(string filename) => File.WriteAllBytes(filename, Sprite.BlankPng);
