@@ -142,7 +142,7 @@ namespace UnityEngine
             map[this] = copy;
             map[transform] = copy.transform;
             foreach (Component c in components.Where(c => !(c is Transform))) map[c] = copy.Attach(c.GetType());
-            foreach (Transform child in transform.children) child.gameObject.CopyTree(map).transform.SetParent(copy.transform);
+            foreach (Transform child in transform.children) child.gameObject.CopyTree(map).transform.SetParent(copy.transform, false);
             return copy;
         }
 
@@ -151,7 +151,7 @@ namespace UnityEngine
             if (destroyed) return;
             foreach (Transform child in transform.children.ToList()) child.gameObject.DestroyTree();
             foreach (Component c in components.ToList()) RemoveComponent(c);
-            transform.SetParent(null);
+            transform.SetParent(null, false);
             destroyed = true;
             all.Remove(this);
         }
@@ -185,10 +185,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Transform parent { get; private set; }
         public Transform root => parent == null ? this : parent.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -271,7 +267,7 @@ namespace UnityEngine
                 Type t = f.FieldType;
                 bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField));
                 bool made = t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-                    || (t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+                    || (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
                 if (!serialized || !made || depth > 5 || f.GetValue(target) != null) continue;
                 object value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
                 f.SetValue(target, value);
