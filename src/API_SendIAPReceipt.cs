@@ -14,9 +14,10 @@ public static class API_SendIAPReceipt
     public static APICall CreateAPICall(string receipt)
     {
         string apiurl = GameData.GAME_SERVER_URL;
-        if (!apiurl.StartsWith("http://"))
+        // The receipt, token and user id go over TLS only.
+        if (!apiurl.StartsWith("https://"))
         {
-            apiurl = "http://" + apiurl;
+            apiurl = "https://" + (apiurl.StartsWith("http://") ? apiurl.Substring("http://".Length) : apiurl);
         }
         apiurl += APINAME;
 

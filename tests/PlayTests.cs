@@ -165,15 +165,19 @@ public class PlayTests
     }
 
     [Fact]
-    public void APICalls_ReachTheServerWithTheirForms_TheReceiptIsUnpaid_AndAStoppedServerGivesTheError()
+    public void APICalls_ReachTheServerWithTheirForms_TheReceiptIsUnpaidOverTls_AndAStoppedServerGivesTheError()
     {
         TestGame.Start();
         string receiptAnswer = null, statusAnswer = null, errorAnswer = null;
 
+        GameData.GAME_SERVER_URL = TestGame.TlsServerAddress;
         API_SendIAPReceipt.Call("receipt-data", answer => receiptAnswer = answer);
+        TestGame.RunUntil(() => receiptAnswer != null);
+        Assert.Equal("402", JsonUtility.FromJson<API_SendIAPReceipt.Response>(receiptAnswer).result_code);
+
+        GameData.GAME_SERVER_URL = TestGame.ServerAddress;
         API_UpdateBookStatus.Call(1, 1, 7, answer => statusAnswer = answer);
-        TestGame.RunUntil(() => receiptAnswer != null && statusAnswer != null);
-        Assert.NotEqual("200", JsonUtility.FromJson<API_SendIAPReceipt.Response>(receiptAnswer).result_code);
+        TestGame.RunUntil(() => statusAnswer != null);
         Assert.Equal("200", JsonUtility.FromJson<CommonAPI>(statusAnswer).result_code);
         Assert.Equal("7", TestGame.ServerPlayer.bookStatus.Single()["chapter_index"]);
 

@@ -17,6 +17,7 @@ public static class TestGame
     static StringWriter log;
 
     public static string ServerAddress { get; private set; }
+    public static string TlsServerAddress { get; private set; }
 
     /// <summary>Everything the game printed since the last start.</summary>
     public static string Log => log.ToString();
@@ -25,9 +26,11 @@ public static class TestGame
     {
         if (server == null)
         {
-            server = GameServer.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
+            server = GameServer.Build(new[] { "--urls", "http://127.0.0.1:0;https://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
             server.StartAsync().Wait();
-            ServerAddress = server.Urls.First().Substring("http://".Length);
+            ServerAddress = server.Urls.First(url => url.StartsWith("http://")).Substring("http://".Length);
+            TlsServerAddress = server.Urls.First(url => url.StartsWith("https://")).Substring("https://".Length);
+            Environment.SetEnvironmentVariable("UNITY_TRUSTED_CERT", GameServer.CertificatePath);
         }
         log = new StringWriter();
         Console.SetOut(log);

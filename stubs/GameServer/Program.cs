@@ -8,8 +8,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 
 GameServer.Build(args).Run();
@@ -25,11 +29,18 @@ public class Player
 public static class GameServer
 {
     public const int DailyRewardKeys = 2;
+    public static readonly string CertificatePath = Path.Combine(AppContext.BaseDirectory, "server-cert.pem");
     public static readonly ConcurrentDictionary<string, Player> Players = new ConcurrentDictionary<string, Player>();
 
     public static WebApplication Build(string[] args)
     {
-        WebApplication app = WebApplication.Create(args);
+        // An https:// address in --urls is served with a certificate made at each start, for localhost and
+        // 127.0.0.1; its public part is written to CertificatePath for a client to trust.
+        X509Certificate2 certificate = CreateCertificate();
+        File.WriteAllText(CertificatePath, certificate.ExportCertificatePem());
+        WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
+        builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = certificate));
+        WebApplication app = builder.Build();
 
         app.MapPost("/LoveGame/get_token_api.php", () => new { token = Guid.NewGuid().ToString("N"), result_code = "200" });
         app.MapPost("/LoveGame/update_user_action_api.php", (HttpRequest request) => Record(request, p => p.actions));
@@ -62,6 +73,19 @@ public static class GameServer
             return Results.Bytes(zip.ToArray(), "application/octet-stream");
         });
         return app;
+    }
+
+    static X509Certificate2 CreateCertificate()
+    {
+        using (ECDsa key = ECDsa.Create(ECCurve.NamedCurves.nistP256))
+        {
+            var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName("localhost");
+            names.AddIpAddress(IPAddress.Loopback);
+            request.CertificateExtensions.Add(names.Build());
+            return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+        }
     }
 
     static Player PlayerOf(IFormCollection form) => Players.GetOrAdd(form["token"].ToString(), _ => new Player());

@@ -1,9 +1,11 @@
 // Stand-in for UnityWebRequest (not Unity's): real HTTP calls through HttpClient, polled by the
-// frame loop; a refused connection or an HTTP error status sets isError.
+// frame loop; a refused connection, an untrusted certificate or an HTTP error status sets isError.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -11,7 +13,7 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        static readonly HttpClient client = new HttpClient();
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = Trusted });
         readonly HttpRequestMessage request;
 
         public DownloadHandler downloadHandler { get; private set; }
@@ -22,6 +24,20 @@ namespace UnityEngine.Networking
         {
             this.request = request;
             downloadHandler = handler;
+        }
+
+        // A device trusts what its system trusts; UNITY_TRUSTED_CERT names one more root (a PEM file), as one
+        // installed on a test device, so that a server on this machine can be reached over https.
+        static bool Trusted(HttpRequestMessage message, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            string trusted = Environment.GetEnvironmentVariable("UNITY_TRUSTED_CERT");
+            if (errors != SslPolicyErrors.RemoteCertificateChainErrors || string.IsNullOrEmpty(trusted))
+            {
+                return errors == SslPolicyErrors.None;
+            }
+            chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+            chain.ChainPolicy.CustomTrustStore.ImportFromPemFile(trusted);
+            return chain.Build(certificate);
         }
 
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
