@@ -13,7 +13,7 @@ if (string.IsNullOrEmpty(server))
     return 2;
 }
 GameData.GAME_SERVER_URL = server;
-GameData.ASSETBUNDLE_SERVER_URL = Environment.GetEnvironmentVariable("ASSETBUNDLE_SERVER_URL") ?? "http://" + server + "/bundles/";
+GameData.ASSETBUNDLE_SERVER_URL = Environment.GetEnvironmentVariable("ASSETBUNDLE_SERVER_URL") ?? (server.Contains("://") ? server : "http://" + server) + "/bundles/";
 
 Scenes.Register();
 SceneManager.LoadScene("StartScene");

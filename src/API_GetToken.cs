@@ -15,7 +15,7 @@ public static class API_GetToken
     {
         string apiurl = GameData.GAME_SERVER_URL;
 
-        if (!apiurl.StartsWith("http://"))
+        if (!apiurl.StartsWith("http://") && !apiurl.StartsWith("https://"))
         {
             apiurl = "http://" + apiurl;
         }

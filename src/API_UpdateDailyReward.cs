@@ -22,7 +22,7 @@ public static class API_UpdateDailyReward
     {
         string apiurl = GameData.GAME_SERVER_URL;
 
-        if (!apiurl.StartsWith("http://"))
+        if (!apiurl.StartsWith("http://") && !apiurl.StartsWith("https://"))
         {
             apiurl = "http://" + apiurl;
         }
