@@ -51,6 +51,7 @@ public class BookShelfBanner : MonoBehaviour
         if (MasterBundle == null)
         {
             Debug.LogError("MasterBundle is not loaded!");
+            return;
         }
 
         banners.Clear();
@@ -63,12 +64,12 @@ public class BookShelfBanner : MonoBehaviour
         }
 
         bannerIndex = 0;
-        CurrentBannerImage.sprite = banners[bannerIndex].BannerImage;
+        CurrentBannerImage.sprite = banners.Count > 0 ? banners[bannerIndex].BannerImage : null;
     }
 
     public void InvokeBannerAction()
     {
-        if(banners == null)
+        if(banners == null || bannerIndex >= banners.Count)
         {
             return;
         }

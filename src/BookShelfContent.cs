@@ -23,6 +23,7 @@ public class BookShelfContent : MonoBehaviour
         if (MasterBundle == null)
         {
             Debug.LogError("MasterBundle is not loaded!");
+            return;
         }
 
         if (categoryObjectList != null && categoryObjectList.Length > 0)
