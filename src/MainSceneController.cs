@@ -285,9 +285,12 @@ public class MainSceneController : MonoBehaviour
 			if(callBack.Equals("200")){
 				FirebaseAnalytics.LogEvent("book", "reset_chapter", "book_"+GameData.bookMasterData.book_id+"_chapter_"+GameData.selectedChapterID);
 				GameData.getInstance().addNewActionToAccountData("chapter_reset", string.Empty, GameData.chapterPrice);
-				// Unlike the first-start path, the result of taking the key is not checked, and
-				// the chapter data is reset either way.
-				GameData.getInstance().removeUserKeyData(GameData.chapterPrice);
+				// As on a first start, with no key left the player sees the no-key warning and
+				// the chapter is not reset.
+				if (!GameData.getInstance().removeUserKeyData(GameData.chapterPrice)) {
+					GameObject.Find("DialogCanvas/WarningDialog").GetComponent<WarningDialogHandler>().warningDialogOpen(LocalizationManager.instance.GetLocalizedValue("main_noHeart_title"),LocalizationManager.instance.GetLocalizedValue("main_noHeart_msg"));
+					return;
+				}
 				FirebaseAnalytics.LogEvent("daily_consume_item", "key", 1);
 
 				GameData.getInstance().resetChapterData();
