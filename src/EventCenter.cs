@@ -40,7 +40,8 @@ public class EventCenter
         if (sender != null && handlesDic.ContainsKey(sender))
         {
             List<Action<object, object>> list = handlesDic[sender];
-            invokingHandles.Add(list);
+            // Only the outermost raise of a list marks it and clears the mark.
+            bool marked = invokingHandles.Add(list);
 
             for (int i = 0; i < list.Count; i++)
             {
@@ -49,22 +50,22 @@ public class EventCenter
                 list[i](sender, parameter);
             }
 
-            // Nested raises of the same list would clear this mark early, since the set tracks the
-            // list only once.
-            invokingHandles.Remove(list);
+            if (marked)
+                invokingHandles.Remove(list);
         }
         
         if (handlesDic.ContainsKey(this))
         {
             List<Action<object, object>> list = handlesDic[this];
-            invokingHandles.Add(list);
+            bool marked = invokingHandles.Add(list);
 
             for (int i = 0; i < list.Count; i++)
             {
                 list[i](sender, parameter);
             }
 
-            invokingHandles.Remove(list);
+            if (marked)
+                invokingHandles.Remove(list);
         }
 
     }
