@@ -45,7 +45,7 @@ public class MainSceneController : MonoBehaviour
 			GameData.isCompleteChapter = false;
 		}
 		FacebookRewardVideo.getInstance ().LoadRewardedVideo ();
-		GameObject.Find ("CurrencyBar/chapterText").gameObject.GetComponent<TMP_Text>().text = string.Empty;
+		GameObject.Find ("CurrencyBar/chapterText").GetComponent<TMP_Text>().text = string.Empty;
 
         specialScreenUI();
     }
@@ -61,22 +61,22 @@ public class MainSceneController : MonoBehaviour
 
 	void OnEnable()
 	{
-        EventCenterExtension.AddObserver(this, EventNames.GamePaused, onGamePaused, null);
-        EventCenterExtension.AddObserver(this, EventNames.GameUnpaused, onGameUnpaused, null);
-        EventCenterExtension.AddObserver(this, EventNames.LoadingEntered, onLoadingEntered, null);
-        EventCenterExtension.AddObserver(this, EventNames.LoadingExited, onLoadingExited, null);
-        EventCenterExtension.AddObserver(this, EventNames.BookShelfPlayRequested, onPlayRequested, null);
-        EventCenterExtension.AddObserver(this, EventNames.BookShelfBookSelected, onBookSelected, null);
+        this.AddObserver(EventNames.GamePaused, onGamePaused);
+        this.AddObserver(EventNames.GameUnpaused, onGameUnpaused);
+        this.AddObserver(EventNames.LoadingEntered, onLoadingEntered);
+        this.AddObserver(EventNames.LoadingExited, onLoadingExited);
+        this.AddObserver(EventNames.BookShelfPlayRequested, onPlayRequested);
+        this.AddObserver(EventNames.BookShelfBookSelected, onBookSelected);
     }
 
 	void OnDisable()
 	{
-		EventCenterExtension.RemoveObserver (this, EventNames.GamePaused, onGamePaused, null);
-		EventCenterExtension.RemoveObserver (this, EventNames.GameUnpaused, onGameUnpaused, null);
-		EventCenterExtension.RemoveObserver (this, EventNames.LoadingEntered, onLoadingEntered, null);
-		EventCenterExtension.RemoveObserver (this, EventNames.LoadingExited, onLoadingExited, null);
-		EventCenterExtension.RemoveObserver (this, EventNames.BookShelfPlayRequested, onPlayRequested, null);
-		EventCenterExtension.RemoveObserver (this, EventNames.BookShelfBookSelected, onBookSelected, null);
+		this.RemoveObserver(EventNames.GamePaused, onGamePaused);
+		this.RemoveObserver(EventNames.GameUnpaused, onGameUnpaused);
+		this.RemoveObserver(EventNames.LoadingEntered, onLoadingEntered);
+		this.RemoveObserver(EventNames.LoadingExited, onLoadingExited);
+		this.RemoveObserver(EventNames.BookShelfPlayRequested, onPlayRequested);
+		this.RemoveObserver(EventNames.BookShelfBookSelected, onBookSelected);
 	}
 		
 	void OnDestroy()
@@ -132,10 +132,10 @@ public class MainSceneController : MonoBehaviour
 		{
 			// The three download observers are added on each play and removed here only for this
 			// book's bundle, so other bundles finishing do not end the load.
-			EventCenterExtension.RemoveObserver(this, EventNames.AssetBundleDownloaded, onAssetBundleDownloaded, null);
+			this.RemoveObserver(EventNames.AssetBundleDownloaded, onAssetBundleDownloaded);
 
-			EventCenterExtension.RemoveObserver(this, EventNames.AssetBundleDownloading, onAssetBundleDownloading, null);
-			EventCenterExtension.RemoveObserver(this, EventNames.AssetBundleDownloadError, onAssetBundleDownloadError, null);
+			this.RemoveObserver(EventNames.AssetBundleDownloading, onAssetBundleDownloading);
+			this.RemoveObserver(EventNames.AssetBundleDownloadError, onAssetBundleDownloadError);
 			StartCoroutine(LoadingSceneHandler.StartLoadingScene("GamePlayScene"));
 		}
 	}
@@ -168,8 +168,8 @@ public class MainSceneController : MonoBehaviour
 	}
 
 	public void OpenNextChapterDialog() {
-		EventCenterExtension.RaiseEvent(this, EventNames.BookShelfBookSelected, GameData.bookMasterData);
-		EventCenterExtension.RaiseEvent(this, EventNames.RequestSystemDialog, typeof(BookSystemDialog));
+		this.RaiseEvent(EventNames.BookShelfBookSelected, GameData.bookMasterData);
+		this.RaiseEvent(EventNames.RequestSystemDialog, typeof(BookSystemDialog));
 	}
 
 	public void SelectBook (BookShelfData.Book book)
@@ -225,9 +225,9 @@ public class MainSceneController : MonoBehaviour
 
 						StartCoroutine(LoadingSceneHandler.showConnectingToServer(true));
 
-						EventCenterExtension.AddObserver(this, EventNames.AssetBundleDownloaded, onAssetBundleDownloaded, null);
-						EventCenterExtension.AddObserver(this, EventNames.AssetBundleDownloading, onAssetBundleDownloading, null);
-						EventCenterExtension.AddObserver(this, EventNames.AssetBundleDownloadError, onAssetBundleDownloadError, null);
+						this.AddObserver(EventNames.AssetBundleDownloaded, onAssetBundleDownloaded);
+						this.AddObserver(EventNames.AssetBundleDownloading, onAssetBundleDownloading);
+						this.AddObserver(EventNames.AssetBundleDownloadError, onAssetBundleDownloadError);
 						// The loading screen starts before the bundle request so progress events
 						// have somewhere to show.
 						StartCoroutine(LoadingSceneHandler.multiTaskLoadingScene("MainScene", 0));
@@ -235,7 +235,7 @@ public class MainSceneController : MonoBehaviour
 					}
 					else
 					{
-						EventCenterExtension.RaiseEvent(this, EventNames.BookShelfBookSelected, GameData.bookMasterData);
+						this.RaiseEvent(EventNames.BookShelfBookSelected, GameData.bookMasterData);
 						GameObject.Find("DialogCanvas/WarningDialog").GetComponent<WarningDialogHandler>().warningDialogOpen(LocalizationManager.instance.GetLocalizedValue("main_noHeart_title"),LocalizationManager.instance.GetLocalizedValue("main_noHeart_msg"));
 					}
 				}
@@ -246,9 +246,9 @@ public class MainSceneController : MonoBehaviour
 			isLoading = true;
 			StartCoroutine(LoadingSceneHandler.showConnectingToServer(true));
 
-			EventCenterExtension.AddObserver(this, EventNames.AssetBundleDownloaded, onAssetBundleDownloaded, null);
-			EventCenterExtension.AddObserver(this, EventNames.AssetBundleDownloading, onAssetBundleDownloading, null);
-            EventCenterExtension.AddObserver(this, EventNames.AssetBundleDownloadError, onAssetBundleDownloadError, null);
+			this.AddObserver(EventNames.AssetBundleDownloaded, onAssetBundleDownloaded);
+			this.AddObserver(EventNames.AssetBundleDownloading, onAssetBundleDownloading);
+            this.AddObserver(EventNames.AssetBundleDownloadError, onAssetBundleDownloadError);
 			StartCoroutine(LoadingSceneHandler.multiTaskLoadingScene("MainScene", 0));
 			AssetBundleManager.Instance.LoadAssetBundle(GameData.bookMasterData.bundle_name, null);
 		}
@@ -270,7 +270,7 @@ public class MainSceneController : MonoBehaviour
 				GameData.getInstance().addNewActionToAccountData("book_reset", string.Empty, GameData.chapterPrice);
 				GameData.selectedChapterID = 1;
 				GameData.bookMasterData.chapter_id = 1;
-				EventCenterExtension.RaiseEvent(this, EventNames.BookShelfPlayRequested, GameData.bookMasterData);
+				this.RaiseEvent(EventNames.BookShelfPlayRequested, GameData.bookMasterData);
 			}
 		});
 	}
@@ -296,7 +296,7 @@ public class MainSceneController : MonoBehaviour
 				GameData.getInstance().resetChapterData();
 				// Goes back through the shelf play event so the chapter checks in onPlayRequested
 				// run again.
-				EventCenterExtension.RaiseEvent(this, EventNames.BookShelfPlayRequested, GameData.bookMasterData);
+				this.RaiseEvent(EventNames.BookShelfPlayRequested, GameData.bookMasterData);
 			}
 		});
 	}
