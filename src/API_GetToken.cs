@@ -24,8 +24,7 @@ public static class API_GetToken
 
         System.Collections.Generic.Dictionary<string, string> postForm = new System.Collections.Generic.Dictionary<string, string>();
 
-        APICall newAPICall = new APICall(apiurl, postForm);
-        return newAPICall;
+        return new APICall(apiurl, postForm);
     }
 
     static public void Call(System.Action<string> doneCallback)

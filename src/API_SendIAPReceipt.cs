@@ -22,15 +22,14 @@ public static class API_SendIAPReceipt
         apiurl += APINAME;
 
         System.Collections.Generic.Dictionary<string, string> postForm = new System.Collections.Generic.Dictionary<string, string>();
-        postForm.Add("user_id", string.Empty + GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
+        postForm.Add("user_id", GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
         postForm.Add("token", GameData.myToken);
         postForm.Add("app_version", UnityEngine.Application.version);
         postForm.Add("platform_type", Utils.getDeviceType());
         postForm.Add("language_code", GameData.GameLanguageCode);
         postForm.Add("receipt_data", receipt);
 
-        APICall newAPICall = new APICall(apiurl, postForm);
-        return newAPICall;
+        return new APICall(apiurl, postForm);
     }
 
     static public void Call(string receipt,  System.Action<string> doneCallback)

@@ -22,7 +22,7 @@ public static class API_UpdateBookStatus
         apiurl += APINAME;
 
         System.Collections.Generic.Dictionary<string, string> postForm = new System.Collections.Generic.Dictionary<string, string>();
-        postForm.Add("user_id", string.Empty + GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
+        postForm.Add("user_id", GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
         postForm.Add("token", GameData.myToken);
         postForm.Add("app_version", UnityEngine.Application.version);
         postForm.Add("platform_type", Utils.getDeviceType());
@@ -44,8 +44,7 @@ public static class API_UpdateBookStatus
         postForm.Add("dependency_key", dependency_key);
         postForm.Add("dependency_value", dependency_value);
 
-        APICall newAPICall = new APICall(apiurl, postForm);
-        return newAPICall;
+        return new APICall(apiurl, postForm);
     }
 
     static public void Call(int bookID, int chapterID, int currentDesID, System.Action<string> doneCallback, System.Action<string> errorCallBack = null)

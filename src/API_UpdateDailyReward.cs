@@ -29,14 +29,13 @@ public static class API_UpdateDailyReward
         apiurl += APINAME;
 
         System.Collections.Generic.Dictionary<string, string> postForm = new System.Collections.Generic.Dictionary<string, string>();
-        postForm.Add("user_id", string.Empty + GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
+        postForm.Add("user_id", GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
         postForm.Add("token", GameData.myToken);
         postForm.Add("app_version", UnityEngine.Application.version);
         postForm.Add("platform_type", Utils.getDeviceType());
         postForm.Add("language_code", GameData.GameLanguageCode);
 
-        APICall newAPICall = new APICall(apiurl, postForm);
-        return newAPICall;
+        return new APICall(apiurl, postForm);
     }
 
     static public void Call(System.Action<string> doneCallback, System.Action<string> errorCallback = null)

@@ -15,7 +15,7 @@ public static class API_UpdateUserAction
         apiurl += APINAME;
 
         System.Collections.Generic.Dictionary<string, string> postForm = new System.Collections.Generic.Dictionary<string, string>();
-        postForm.Add("user_id", string.Empty + GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
+        postForm.Add("user_id", GamePlayerPrefs.loadCustomPlayerData(GameData.GAME_DATA_USER_ID_KEY, string.Empty));
         postForm.Add("token", GameData.myToken);
         postForm.Add("app_version", UnityEngine.Application.version);
         postForm.Add("platform_type", Utils.getDeviceType());
@@ -26,8 +26,7 @@ public static class API_UpdateUserAction
         postForm.Add("chapter_id", GameData.selectedChapterID.ToString());
         postForm.Add("price", price.ToString());
 
-        APICall newAPICall = new APICall(apiurl, postForm);
-        return newAPICall;
+        return new APICall(apiurl, postForm);
     }
 
     static public void Call(string actionType, string actionContent, int price, System.Action<string> doneCallback, System.Action<string> errorCallback = null)

@@ -46,7 +46,7 @@ public class AssetBundleManager : MonoBehaviour
     public void LoadAssetBundle(string bundleName, uint version, System.Action<AssetBundle> doneCallBack)
     {
         LoadingBundles.Add(bundleName);
-        Coroutine co = StartCoroutine(DoLoadBundle(bundleName, version, doneCallBack));
+        StartCoroutine(DoLoadBundle(bundleName, version, doneCallBack));
     }
 
     public AssetBundle GetLoadedBundle(string bundleName)

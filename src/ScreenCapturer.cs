@@ -17,7 +17,7 @@ public class ScreenCapturer : MonoBehaviour {
         {
             // Files are named 1.png, 2.png and so on; restarting the game starts again at 1 and
             // overwrites them.
-            Application.CaptureScreenshot("" + number + ".png");
+            Application.CaptureScreenshot(number + ".png");
             number++;
         }
     }
